@@ -6,8 +6,6 @@ namespace Client.Framework.Scripts
 	using System.Linq;
     using System.Text;
     using UnityEngine;
-	using UniRx;
-	using UniRx.Triggers;
 	using Debug = global::Debug;
 
 	public class ScriptVar : SceneSingleton<ScriptVar> 

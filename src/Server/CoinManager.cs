@@ -5,11 +5,6 @@ namespace Client.Framework.Server
 	using Native;
 	using System;
     using UnityEngine;
-    using UnityEngine.Purchasing;
-	using UniRx;
-	using UniRx.Triggers;
-	using Vender;
-	using Histoire;
 
 	public class CoinManager : GameSingleton<CoinManager>
 	{

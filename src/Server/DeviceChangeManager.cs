@@ -5,7 +5,6 @@ namespace Client.Framework.Server
 	using Native;
 	using System;
 	using UnityEngine;
-	using Vender;
 	using Debug = global::Debug;
 
 	public class DeviceChangeManager : GameSingleton<DeviceChangeManager>

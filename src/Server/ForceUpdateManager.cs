@@ -1,12 +1,9 @@
 namespace Client.Framework.Server
 {
-	using Browser;
 	using Core;
-	using Language;
 	using Native;
 	using System;
     using UnityEngine;
-	using Vender;
 	using Debug = global::Debug;
 
 	public class ForceUpdateManager : GameSingleton<ForceUpdateManager>

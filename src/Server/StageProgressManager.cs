@@ -53,6 +53,7 @@ namespace Client.Framework.Server
 			{
 				this._AddFailed(stageIndex);
 			}
+			this._Send(stageIndex, result);
 		}
 
 		private void _AddSuccess(int stageIndex, int time)

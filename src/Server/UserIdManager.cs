@@ -1,17 +1,14 @@
 namespace Client.Framework.Server
 {
 	using Analitics;
-	using Browser;
 	using Core;
 	using Game;
 	using Native;
-	using Scene;
     using System;
     using System.Security.Cryptography;
     using System.Text;
     using UI.Dialog;
     using UnityEngine;
-	using Vender;
 	using Debug = global::Debug;
 
 	public class UserIdManager : GameSingleton<UserIdManager>

@@ -1,0 +1,6 @@
+namespace Client.Framework.Core
+{
+	public class GameSingleton<T> : Singleton<T> where T : new()
+	{
+	}
+}

@@ -1,0 +1,11 @@
+namespace Client.Game
+{
+	public static class GameConfig
+	{
+		public enum SaveKey
+		{
+			FirstInstallVersion,
+			NewStageProgress,
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace Client.Framework.Native
+{
+	using UnityEngine;
+
+	public class NativeManager
+	{
+		public string GetVersion()
+		{
+			return Application.version;
+		}
+	}
+}

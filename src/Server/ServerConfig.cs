@@ -1,0 +1,10 @@
+namespace Client.Framework.Server
+{
+	public static class ServerConfig
+	{
+		public enum DeviceType
+		{
+			android,
+		}
+	}
+}
