@@ -1,5 +1,3 @@
-using UnityEngine;
-
 public static class Debug
 {
 	public static bool isDebugBuild { get { return UnityEngine.Debug.isDebugBuild; } }

@@ -66,6 +66,7 @@ namespace Client.Tests
 		public void Dispose()
 		{
 			Console.SetOut(this.console);
+			Directory.Delete(this.folder, true);
 		}
 	}
 }
