@@ -7,11 +7,14 @@ namespace Client.Tests
 	using Client.Framework.Scripts;
 	using Client.Server;
 	using System;
+	using System.Collections.Generic;
 	using System.IO;
 	using System.Net;
 	using System.Net.Sockets;
 	using System.Reflection;
+	using System.Text;
 	using System.Text.Json;
+	using System.Threading;
 
 	/// <summary>
 	/// Each test: its own saved values, fresh managers, the console's output kept, and the backend pointed at a
@@ -56,6 +59,31 @@ namespace Client.Tests
 		{
 			File.WriteAllText(this.StatePath, JsonSerializer.Serialize(state));
 			StandInServer.Start(this.port, this.StatePath);
+		}
+
+		/// <summary>
+		/// A server that answers each path with the given text, and the rest with 404.
+		/// </summary>
+		protected void Server(Dictionary<string, string> answers)
+		{
+			var listener = new HttpListener();
+			listener.Prefixes.Add("http://127.0.0.1:" + this.port + "/");
+			listener.Start();
+			new Thread(delegate(){
+				while(true)
+				{
+					var context = listener.GetContext();
+					string answer;
+					if(!answers.TryGetValue(context.Request.Url.AbsolutePath, out answer))
+					{
+						context.Response.StatusCode = 404;
+						answer = string.Empty;
+					}
+					var body = Encoding.UTF8.GetBytes(answer);
+					context.Response.OutputStream.Write(body, 0, body.Length);
+					context.Response.Close();
+				}
+			}){ IsBackground = true }.Start();
 		}
 
 		protected StandInServer.State State()

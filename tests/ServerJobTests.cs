@@ -65,12 +65,30 @@ namespace Client.Tests
 			Assert.Equal(42, PlayerPrefsEx.GetInt("Gems"));
 		}
 
+		[Fact]
+		public void DeviceChangeFailsWhenTheServerFails()
+		{
+			this.Start();
+			var server = new Dictionary<string, string> { { "/api/common/devicechangeexecute.php", "value=old" } };
+			this.Server(server);
+			var answers = new List<string>();
+			GameSingleton<DeviceChangeManager>.Instance.ChangeExecute("password", delegate(bool result, string message){ answers.Add(result + " " + message); });
+			PlayerLoop.Run();
+			server["/api/common/getgembalance.php"] = "value=5";
+			GameSingleton<DeviceChangeManager>.Instance.ChangeExecute("password", delegate(bool result, string message){ answers.Add(result + " " + message); });
+			PlayerLoop.Run();
+
+			Assert.Equal(new[] { "False エラーが発生しました。機種変更を中断します。", "False [エラー]404 Not Found" }, answers);
+			Assert.NotEqual("old", PlayerPrefsEx.GetString("UserId"));
+			Assert.Equal(0, GameSingleton<GemManager>.Instance.Gems);
+		}
+
 		[Theory]
 		[InlineData("1.0.1", true)]
 		[InlineData("1.0.0", false)]
 		public void ForcedUpdateShowsDialogOnlyForNewerVersion(string latestVersion, bool dialog)
 		{
-			this.Server(new StandInServer.State { latestVersion = latestVersion, storeUrl = "https://store.example/game" });
+			this.Server(new StandInServer.State { latestVersion = latestVersion, storeUrl = "https://store.example/game?id=1" });
 			this.Start();
 			var completed = false;
 			GameSingleton<ForceUpdateManager>.Instance.UpdateCheck(delegate(){ completed = true; });
@@ -78,7 +96,7 @@ namespace Client.Tests
 
 			Assert.Equal(!dialog, completed);
 			Assert.Equal(dialog, this.output.ToString().Contains("NativeDialog: The store has the latest version. Please update"));
-			Assert.Equal(dialog ? 2 : 0, this.output.ToString().Split("OpenURL: https://store.example/game").Length - 1);
+			Assert.Equal(dialog ? 2 : 0, this.output.ToString().Split("OpenURL: https://store.example/game?id=1").Length - 1);
 		}
 
 		[Fact]

@@ -232,12 +232,21 @@ namespace Client.Framework.Scripts
 
 				var indexEnd = text.IndexOf("$", indexStart+1);
 				Debug.Assert(indexEnd != -1, "Assert Failed!!");
+				if(indexEnd == -1)
+				{
+					rep += text.Substring(indexStart);
+					break;
+				}
 				string key = text.Substring(indexStart+1, indexEnd-indexStart-1);
 
 				
 				if(IsInt(key))
 				{
 					rep += GetInt(key); 
+				}
+				else if(IsFloat(key))
+				{
+					rep += GetFloat(key); 
 				}
 				else
 				{

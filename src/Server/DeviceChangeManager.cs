@@ -107,8 +107,12 @@ namespace Client.Framework.Server
 					var urlGem = string.Format("{0}{1}", "https://backend.example/api/", "common/getgembalance.php");
 					GameSingleton<Restful>.Instance.POST(urlGem, post, delegate(WWW coinwww){
 						
-						var gemsTextArray = coinwww.text.Split(new char[]{'='});
-						var gems = int.Parse(gemsTextArray[1]);
+						int gems;
+						if(!coinwww.isDone || !string.IsNullOrEmpty(coinwww.error) || coinwww.text.IndexOf("value=") < 0 || !int.TryParse(coinwww.text.Split(new char[]{'='})[1], out gems))
+						{
+							onComplete(false, "エラーが発生しました。機種変更を中断します。");
+							return;
+						}
 							
 						post["pw"] = string.Empty;
 						
@@ -123,9 +127,17 @@ namespace Client.Framework.Server
 								
 								onComplete(true, "機種変更に成功しました。再起動します。");
 							}
+							else
+							{
+								onComplete(false, "[エラー]"+deletewww.error);
+							}
 							
 						});
 					});
+				}
+				else
+				{
+					onComplete(false, "エラーが発生しました。機種変更を中断します。");
 				}
 			});
 		}

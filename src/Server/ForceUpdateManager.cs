@@ -54,7 +54,7 @@ namespace Client.Framework.Server
 					}
 					else if(www.text.IndexOf("url=") >= 0)
 					{
-						var textArray = www.text.Split(new char[]{'='});
+						var textArray = www.text.Split(new char[]{'='}, 2);
 						var updateUrl = textArray[1];
 						
 						this.ShowDialog(updateUrl);

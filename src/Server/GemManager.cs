@@ -124,11 +124,15 @@ namespace Client.Framework.Server
 						
 						this.compenationValue = value;
 						
-						this.Add(value, freeGems:true, updateServer:true);
-						
 						var urlDelete = string.Format("{0}{1}", "https://backend.example/api/", "common/operationgemdelete.php");
 						GameSingleton<Restful>.Instance.POST(urlDelete, post, delegate(WWW wwwdelete){
 							Debug.Log("GemController Compesation [Delete]");
+							if(!string.IsNullOrEmpty(wwwdelete.error))
+							{
+								onComplete(0);
+								return;
+							}
+							this.Add(value, freeGems:true, updateServer:true);
 							onComplete(value);
 						});
 					}
