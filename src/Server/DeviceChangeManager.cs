@@ -105,10 +105,10 @@ namespace Client.Framework.Server
 					post["userid"] = userid;
 					
 					var urlGem = string.Format("{0}{1}", "https://backend.example/api/", "common/getgembalance.php");
-					GameSingleton<Restful>.Instance.POST(urlGem, post, delegate(WWW coinwww){
+					GameSingleton<Restful>.Instance.POST(urlGem, post, delegate(WWW gemwww){
 						
 						int gems;
-						if(!coinwww.isDone || !string.IsNullOrEmpty(coinwww.error) || coinwww.text.IndexOf("value=") < 0 || !int.TryParse(coinwww.text.Split(new char[]{'='})[1], out gems))
+						if(!gemwww.isDone || !string.IsNullOrEmpty(gemwww.error) || gemwww.text.IndexOf("value=") < 0 || !int.TryParse(gemwww.text.Split(new char[]{'='})[1], out gems))
 						{
 							onComplete(false, "エラーが発生しました。機種変更を中断します。");
 							return;
