@@ -8,7 +8,7 @@ namespace Client.Tests
 	using System.Text.RegularExpressions;
 	using Xunit;
 
-	public class LocalJobTests : GameTest
+	public class LocalTests : GameTest
 	{
 		[Fact]
 		public void UserIdIsMadeOnceAndKept()

@@ -7,7 +7,7 @@ namespace Client.Tests
 	using UnityEngine;
 	using Xunit;
 
-	public class ServerJobTests : GameTest
+	public class ServerTests : GameTest
 	{
 		private void Start()
 		{
