@@ -12,9 +12,7 @@ namespace Client.Tests
 	using System.Net;
 	using System.Net.Sockets;
 	using System.Reflection;
-	using System.Text;
 	using System.Text.Json;
-	using System.Threading;
 
 	/// <summary>
 	/// Each test: its own saved values, fresh managers, the console's output kept, and the backend pointed at a
@@ -66,24 +64,7 @@ namespace Client.Tests
 		/// </summary>
 		protected void Server(Dictionary<string, string> answers)
 		{
-			var listener = new HttpListener();
-			listener.Prefixes.Add("http://127.0.0.1:" + this.port + "/");
-			listener.Start();
-			new Thread(delegate(){
-				while(true)
-				{
-					var context = listener.GetContext();
-					string answer;
-					if(!answers.TryGetValue(context.Request.Url.AbsolutePath, out answer))
-					{
-						context.Response.StatusCode = 404;
-						answer = string.Empty;
-					}
-					var body = Encoding.UTF8.GetBytes(answer);
-					context.Response.OutputStream.Write(body, 0, body.Length);
-					context.Response.Close();
-				}
-			}){ IsBackground = true }.Start();
+			StandInServer.Listen(this.port, delegate(string path, System.Collections.Specialized.NameValueCollection post){ return answers[path]; });
 		}
 
 		protected StandInServer.State State()

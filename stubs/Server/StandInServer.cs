@@ -33,28 +33,41 @@ namespace Client.Server
 
 		public static Thread Start(int port, string statePath)
 		{
+			var thread = Listen(port, delegate(string path, System.Collections.Specialized.NameValueCollection post){
+				var state = File.Exists(statePath) ? JsonSerializer.Deserialize<State>(File.ReadAllText(statePath)) : new State();
+				var answer = Answer(path, post, state);
+				File.WriteAllText(statePath, JsonSerializer.Serialize(state));
+				return answer;
+			});
+			Console.WriteLine("Stand-in server on http://127.0.0.1:" + port + "/api/ with " + statePath);
+			return thread;
+		}
+
+		/// <summary>
+		/// Answers each request on 127.0.0.1:port with answer(path, post); a KeyNotFoundException is a 404, any
+		/// other exception a 500.
+		/// </summary>
+		public static Thread Listen(int port, Func<string, System.Collections.Specialized.NameValueCollection, string> answer)
+		{
 			var listener = new HttpListener();
 			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			listener.Start();
-			Console.WriteLine("Stand-in server on http://127.0.0.1:" + port + "/api/ with " + statePath);
 			var thread = new Thread(delegate(){
 				while(true)
 				{
 					var context = listener.GetContext();
-					var state = File.Exists(statePath) ? JsonSerializer.Deserialize<State>(File.ReadAllText(statePath)) : new State();
 					var post = HttpUtility.ParseQueryString(new StreamReader(context.Request.InputStream).ReadToEnd());
-					string answer;
+					string text;
 					try
 					{
-						answer = Answer(context.Request.Url.AbsolutePath, post, state);
-						File.WriteAllText(statePath, JsonSerializer.Serialize(state));
+						text = answer(context.Request.Url.AbsolutePath, post);
 					}
 					catch(Exception e)
 					{
 						context.Response.StatusCode = e is KeyNotFoundException ? 404 : 500;
-						answer = e.Message;
+						text = e.Message;
 					}
-					var body = Encoding.UTF8.GetBytes(answer);
+					var body = Encoding.UTF8.GetBytes(text);
 					context.Response.OutputStream.Write(body, 0, body.Length);
 					context.Response.Close();
 				}
